@@ -245,9 +245,14 @@ public class GameManager : MonoBehaviour
 
     void Update()
     {
-        // Cancel returns to the menu from any state, including the intro.
+        // Cancel returns to the menu from any state, including the intro, and stops the music as
+        // Submit does, so its beats do not go on playing the pattern.
         if (Input.GetButton("Cancel"))
+        {
+            AudioManager.instance.musicSource.pitch = 1.0f;
+            AudioManager.instance.musicSource.Stop();
             Application.LoadLevel("Menu");
+        }
 
         if (stateIntro != STATE_GAME)
             UpdateIntro();

@@ -46,14 +46,14 @@ public class AudioManager : MonoBehaviour
         if (musicSource.isPlaying)
         {
             // Compute the duration of a beat in milliseconds
-            long msPerBeat = 60000 / BPM;
+            double msPerBeat = 60000.0 / BPM;
 
             // Compute the current time of the song in milliseconds
             long currTime = (long)(musicSource.time * 1000.0);
 
             // Detect crossing a beat boundary
-            long currBeat = currTime / msPerBeat;
-            // Fires once per beat boundary; at 140 BPM a beat is 60000 / 140 = 428 ms, so 1000 ms
+            long currBeat = (long)(currTime / msPerBeat);
+            // Fires once per beat boundary; at 140 BPM a beat is 60000 / 140 = 428.57 ms, so 1000 ms
             // of song is beat 2. A song restart rewinds time and fires again on the lower beat.
             if (currBeat != lastBeat)
             {

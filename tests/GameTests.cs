@@ -36,6 +36,15 @@ public class GameTests : Play
         Until(() => Bits().Length == 1);
         Assert.Equal(3, GameManager.instance.nBeats);
         Assert.Contains("Bit shown at (0, 20)", Printed);
+
+        // A minute in, the beats still keep to the music: beat 140 comes at 60 s, not before.
+        AudioSource music = AudioManager.instance.musicSource;
+        int beats = GameManager.instance.nBeats;
+        music.time = 59.95f;
+        Frames(1);
+        music.time = 60.01f;
+        Frames(1);
+        Assert.Equal(beats + 2, GameManager.instance.nBeats);
     }
 
     [Fact]

@@ -49,6 +49,7 @@ public class ConsoleScript : MonoBehaviour
     {
         currentLine = 0;
         curLinePos = 0;
+        currentText = string.Empty;
         lineStack.Clear();
     }
 

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -32,8 +33,11 @@ public class MenuIntroTests : Play
         Assert.Contains("Console: >te", Printed);
         Assert.Contains("Typing Sound playing", Printed);
         Assert.Contains("Server Sound playing", Printed);
-        // After the first clear the screen begins with the server's banner.
+        // The first clear empties the screen, which then begins with the server's banner.
         Assert.Contains("Console: =====", Printed);
+        string cleared = Printed.Substring(Printed.IndexOf("CONNECTING..."));
+        cleared = cleared.Substring(0, cleared.IndexOf("Console: ="));
+        Assert.Matches(new Regex("Console: _?$", RegexOptions.Multiline), cleared);
         Assert.Contains("INITIALIZING LAST-RESORT", Printed);
     }
 

@@ -2,10 +2,15 @@ using UnityEngine;
 
 public class CameraReflex : MonoBehaviour {
 	OLDTVTube _oldtvtube;
+	WebCamTexture _webcamTexture;
 	
 	// Use this for initialization
 	void Start () {
 		_oldtvtube = GetComponent<OLDTVTube>();
+		
+		// With no camera attached there is no reflex to show.
+		if (WebCamTexture.devices.Length == 0)
+			return;
 		
 		string camID = WebCamTexture.devices[0].name;
 		
@@ -20,10 +25,16 @@ public class CameraReflex : MonoBehaviour {
 		}
 		
 		Debug.Log("Using " + camID + " as webcam");
-		WebCamTexture _webcamTexture = new WebCamTexture(camID);
+		_webcamTexture = new WebCamTexture(camID);
 		
 		// The live webcam image becomes the reflex texture of OLDTVTube.
 		_oldtvtube.reflex = _webcamTexture;
 		_webcamTexture.Play();
+	}
+	
+	// The camera is released when the scene that uses it is left.
+	void OnDestroy () {
+		if (_webcamTexture != null)
+			_webcamTexture.Stop();
 	}
 }

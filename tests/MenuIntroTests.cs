@@ -67,6 +67,13 @@ public class MenuIntroTests : Play
         Begin("Menu");
         Frames(1);
         Assert.Equal("Back", GameObject.Find("Camera").GetComponent<OLDTVTube>().reflex.name);
+
+        // With no camera attached the reflex stays unset and nothing fails.
+        WebCamTexture.devices = new WebCamDevice[0];
+        Begin("Menu");
+        Frames(1);
+        Assert.Null(GameObject.Find("Camera").GetComponent<OLDTVTube>().reflex);
+        Assert.DoesNotContain("Exception", Printed);
         WebCamTexture.devices = standIn;
     }
 }

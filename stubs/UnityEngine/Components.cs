@@ -143,6 +143,10 @@ namespace UnityEngine
         public void Play()
         {
         }
+
+        public void Stop()
+        {
+        }
     }
 
     public class HideInInspector : Attribute

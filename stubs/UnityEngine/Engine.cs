@@ -168,8 +168,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// The object's behaviours get OnDestroy, then it and its children compare equal to null.
+        /// </summary>
         static void Kill(GameObject o)
         {
+            foreach (MonoBehaviour b in o.components.OfType<MonoBehaviour>().ToList())
+                Send(b, "OnDestroy");
             o.destroyed = true;
             foreach (Component c in o.components)
                 c.destroyed = true;

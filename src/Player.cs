@@ -58,22 +58,22 @@ public class Player : MonoBehaviour {
 	void SetPaddleColors() {
 		rendererNorth.color = GameManager.instance.colorNorth;
 		paddleNorth.GetComponent<SpriteRenderer>().color = rendererNorth.color;
-		paddleScriptNorth = paddleNorth.GetComponent<Paddle>() as Paddle;
+		paddleScriptNorth = paddleNorth.GetComponent<Paddle>();
 		paddleScriptNorth.paddleType = (int) ENEMY_TYPE.NORTH;
 		
 		rendererEast.color = GameManager.instance.colorEast;
 		paddleEast.GetComponent<SpriteRenderer>().color = rendererEast.color;
-		paddleScriptEast = paddleEast.GetComponent<Paddle>() as Paddle;
+		paddleScriptEast = paddleEast.GetComponent<Paddle>();
 		paddleScriptEast.paddleType = (int) ENEMY_TYPE.EAST;
 		
 		rendererSouth.color = GameManager.instance.colorSouth;
 		paddleSouth.GetComponent<SpriteRenderer>().color = rendererSouth.color;
-		paddleScriptSouth = paddleSouth.GetComponent<Paddle>() as Paddle;
+		paddleScriptSouth = paddleSouth.GetComponent<Paddle>();
 		paddleScriptSouth.paddleType = (int) ENEMY_TYPE.SOUTH;
 		
 		rendererWest.color = GameManager.instance.colorWest;
 		paddleWest.GetComponent<SpriteRenderer>().color = rendererWest.color;
-		paddleScriptWest = paddleWest.GetComponent<Paddle>() as Paddle;
+		paddleScriptWest = paddleWest.GetComponent<Paddle>();
 		paddleScriptWest.paddleType = (int) ENEMY_TYPE.WEST;
 	}
 

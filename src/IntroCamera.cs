@@ -31,12 +31,10 @@ public class IntroCamera : MonoBehaviour {
 		// Viewport (0, 1) is the top-left corner, so the text is anchored to the top-left of the
 		// view.
 		Vector3 topLeft = camera.ViewportToWorldPoint (new Vector3 (0.0f, 1f, - camera.transform.position.z));
-		Vector3 bottomRight = camera.ViewportToWorldPoint (new Vector3 (1f, 0.0f, - camera.transform.position.z));
 		outputScreen.transform.position = topLeft;
 
 		automator = GetComponent<ConsoleAutomator>();
-// The last argument is the literal 1, which equals HACKER_TYPE_SFX.
-automator.DefineLine(">telnet worldsecurity.org:1337", 1500, HACKER_TYPE_SPEED, 1);
+automator.DefineLine(">telnet worldsecurity.org:1337", 1500, HACKER_TYPE_SPEED, HACKER_TYPE_SFX);
 automator.DefineLine(" CONNECTING...", 600, COMPUTER_TYPE_SPEED, -1);
 // AddClearMessage entries split the script into screens: connect, server session, conventional
 // tools, bitbox start-up and controls.
@@ -59,7 +57,7 @@ automator.DefineLine(string.Empty, 0, -1, -1);
 automator.DefineLine(">FORMAT C:", 2000, HACKER_TYPE_SPEED, HACKER_TYPE_SFX);
 automator.DefineLine("................", 800, LOADING_SPEED, -1);
 automator.DefineLine(string.Empty, 0, -1, -1);
-automator.DefineLine("   ================================================", COMPUTER_TYPE_SPEED, COMPUTER_TYPE_SPEED, SERVER_SFX);
+automator.DefineLine("   ================================================", 200, COMPUTER_TYPE_SPEED, SERVER_SFX);
 automator.DefineLine("   [!] ERROR. HACKING ATTEMPT DETECTED. CLOSING ALL", 0, -1, -1);
 automator.DefineLine("       COMMUNICATION CHANNELS", 0, -1, -1);
 automator.DefineLine("   ================================================", 0, -1, -1);
@@ -89,7 +87,7 @@ automator.DefineLine(">LETSDOIT.BAT", 1000, HACKER_TYPE_SPEED, HACKER_TYPE_SFX);
 // Clear screen
 automator.AddClearMessage(2500);
 // Create bitbox
-automator.DefineLine("INITIALIZING LAST-RESORT \"BITBOX\"-CLASS HACKING TOOL", COMPUTER_TYPE_SPEED, COMPUTER_TYPE_SPEED, -1);
+automator.DefineLine("INITIALIZING LAST-RESORT \"BITBOX\"-CLASS HACKING TOOL", 200, COMPUTER_TYPE_SPEED, -1);
 automator.DefineLine("BT-23302 02 210", 0, -1, -1);
 automator.DefineLine(string.Empty, 0, -1, -1);
 automator.DefineLine("CHECKING RYTHM-INTERFACE CONNECTION ......... OK ", 1000, -1, -1);

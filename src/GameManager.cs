@@ -408,7 +408,7 @@ public class GameManager : MonoBehaviour
 
         // The enemy pattern is parsed after the spawners exist, and it resets the beat counter and
         // order index.
-        ParseEnemiesTextFile();
+        ParseEnemyScript();
 
         SyncGUIText();
     }
@@ -600,7 +600,7 @@ public class GameManager : MonoBehaviour
     }
 
 
-    void ParseEnemiesTextFile()
+    void ParseEnemyScript()
     {
         int lastBeatIdx = 0;
         List<EnemyOrder> list = new List<EnemyOrder>();
